@@ -188,6 +188,19 @@ namespace Torrimex.Navsuite.DorteZa
             report.AppendFormat(LT.Get("ixEOF"), fileName).AppendLine().AppendLine();
         }
 
+        private static void ProcessWaypoints(IEnumerable<Waypoint6000i> waypoints, StringBuilder report)
+        {
+            int done = 0;
+            foreach (var wp in waypoints)
+            {
+                wp.ID = SharedModuleManager.WaypointHandler.ImportWaypoint(wp.Name, wp.Notes, wp.Position, wp.Avoidance, wp.InRoute);
+                report.AppendFormat(LT.Get("ixCreatedWaypoint"), wp.Name).AppendLine();
+                ++done;
+            }
+
+            report.AppendFormat(LT.Get("ixWaypointSummary"), done).AppendLine().AppendLine();
+        }
+
         private static void ProcessRoutes(List<Route6000i> routeList, StringBuilder report)
         {
             int done = 0, skipped = 0;
