@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -10,9 +11,11 @@ namespace Torrimex.Navsuite.DorteZa.Tests
     public class ImportWaypointRouteFileTests : IDisposable
     {
         readonly string _Folder = Directory.CreateTempSubdirectory().FullName;
+        readonly CultureInfo _Culture = CultureInfo.CurrentCulture;
 
         public void Dispose()
         {
+            CultureInfo.CurrentCulture = _Culture;
             Directory.Delete(_Folder, true);
         }
 
@@ -43,6 +46,7 @@ namespace Torrimex.Navsuite.DorteZa.Tests
         [Fact]
         public void ImportFile_SavesWaypointsAndRoutesOfTwoOrMorePoints_AndReportsSkippedLines()
         {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             string report = Import(
                 "$PNTI,001,1,JA,Home port,5,U,1,0,4530.000,N,06315.500,W,",
                 "$PNTI,001,2,JB,,20,U,2,0,0130.000,S,00030.000,E,",

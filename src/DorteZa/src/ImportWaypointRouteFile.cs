@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.IO;
 using System.Text;
@@ -71,7 +72,7 @@ namespace Torrimex.Navsuite.DorteZa
                     // Lat/lon is given as degrees followed by minutes, without a separator between them
                     string latDegrees = lat.Substring(0, 2), latMinutes = lat.Substring(2);
                     string lonDegrees = lon.Substring(0, 3), lonMinutes = lon.Substring(3);
-                    Angle latAngle = new Angle(int.Parse(latDegrees), double.Parse(latMinutes), latDir[0] == 'N'), lonAngle = new Angle(int.Parse(lonDegrees), double.Parse(lonMinutes), lonDir[0] == 'W');
+                    Angle latAngle = new Angle(int.Parse(latDegrees), double.Parse(latMinutes, CultureInfo.InvariantCulture), latDir[0] == 'N'), lonAngle = new Angle(int.Parse(lonDegrees), double.Parse(lonMinutes, CultureInfo.InvariantCulture), lonDir[0] == 'W');
 
                     Position = new GlobePoint(latAngle, lonAngle);
                 } catch
