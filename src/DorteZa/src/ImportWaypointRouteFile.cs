@@ -204,7 +204,7 @@ namespace Torrimex.Navsuite.DorteZa
 
         private static void ProcessRoutes(List<Route6000i> routeList, StringBuilder report)
         {
-            int done = 0, skipped = 0;
+            int done = 0, total = 0;
             foreach (var route6000i in routeList)
             {
                 if (route6000i.Waypoints.Count > 1)
@@ -236,10 +236,10 @@ namespace Torrimex.Navsuite.DorteZa
                 }
 
                 report.AppendLine();
-                ++skipped;
+                ++total;
             }
 
-            report.AppendFormat(LT.Get("ixRouteSummary"), done, skipped - done).AppendLine().AppendLine();
+            report.AppendFormat(LT.Get("ixRouteSummary"), done, total - done).AppendLine().AppendLine();
         }
 
         private static void SaveRoute(ref Route route)
