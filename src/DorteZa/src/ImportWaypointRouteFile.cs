@@ -47,10 +47,10 @@ namespace Torrimex.Navsuite.DorteZa
 
                 Notes = parts[4].Trim();
 
-                int avoidOn100NM;
-                if (!int.TryParse(parts[5], out avoidOn100NM))
+                int avoidTenthsOfNM;
+                if (!int.TryParse(parts[5], out avoidTenthsOfNM))
                     throw new FileImportException(LT.Get("ixInvalidAvoidance"));
-                Avoidance = Distance.NM(avoidOn100NM / 10d);
+                Avoidance = Distance.NM(avoidTenthsOfNM / 10d);
 
                 // parts[6] is "U", parts[7] is the icon number
                 int iconNum;
