@@ -304,8 +304,7 @@ namespace Torrimex.Navsuite.DorteZa
         {
             for (int i = 0; i < _Regexs.Length; ++i)
             {
-                var m = _Regexs[i].Match(line);
-                if (m.Success)
+                if (_Regexs[i].IsMatch(line))
                     return true;
             }
 
